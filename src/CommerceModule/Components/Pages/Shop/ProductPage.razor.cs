@@ -1,6 +1,7 @@
 using System.Net.Http.Json;
 using Commerce.Contracts.DTOs;
 using CommerceModule.Extensions;
+using CommerceModule.Services;
 using ECommerce.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -14,6 +15,7 @@ public class ProductPage : ComponentBase
 {
     [Inject] private ProductAPIConsumer ProductService { get; set; } = default!;
     [Inject] private IStringLocalizer<SharedRes> Loc { get; set; } = default!;
+    [Inject] private ShopStateService ShopState { get; set; } = default!;
 
     [Parameter]
     public Guid Id { get; set; }
@@ -218,7 +220,8 @@ public class ProductPage : ComponentBase
             builder.CloseElement();
             builder.AddMarkupContent(104, "\n                    ");
             builder.OpenElement(105, "button");
-            builder.AddAttribute(106, "class", "btn btn-outline btn-lg");
+            builder.AddAttribute(106, "class", "btn btn-lg " + (ShopState.IsFavorite(Id.ToString()) ? "btn-error" : "btn-outline"));
+            builder.AddAttribute(161, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => ShopState.ToggleFavorite(Id.ToString())));
             builder.AddMarkupContent(107, "<svg xmlns=\"http://www.w3.org/2000/svg\" class=\"h-5 w-5 mr-2\" fill=\"none\" viewBox=\"0 0 24 24\" stroke=\"currentColor\"><path stroke-linecap=\"round\" stroke-linejoin=\"round\" stroke-width=\"2\" d=\"M4.318 6.318a4.5 4.5 0 000 6.364L12 20.364l7.682-7.682a4.5 4.5 0 00-6.364-6.364L12 7.636l-1.318-1.318a4.5 4.5 0 00-6.364 0z\"></path></svg>\n                        ");
             builder.AddContent(108, Loc["Favorite"].Value);
             builder.CloseElement();

@@ -4,10 +4,8 @@ using CommerceModule.Services;
 using CommerceModule.Validators;
 using Commerce.Contracts.DTOs;
 using Common;
-using Contracts.Provider;
 using ECommerce.Services;
 using Generic.Contracts.Generics;
-using Media.Contracts.Constants;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.Localization;
@@ -25,6 +23,7 @@ public partial class ViewBundle
     private ProductVM Product = new();
     [Inject] private ProductAPIConsumer ProductService { get; set; } = default!;
     [Inject] private IStringLocalizer<SharedRes> Loc { get; set; } = default!;
+    [Inject] private ShopStateService ShopState { get; set; } = default!;
     protected override async Task OnInitializedAsync()
     {
         Product = await ProductService.GetProduct(ProductId);

@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Microsoft.AspNetCore.Components.Rendering;
 using CommerceModule.Extensions;
-namespace CommerceModule.Components.Pages.Shop.Components{using CommerceModule.Pages;
+namespace CommerceModule.Components.Pages.Shop.Components{
 
     public class ProductComp4 : ComponentBase
     {

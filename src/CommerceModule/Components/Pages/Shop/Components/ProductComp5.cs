@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using CommerceModule.Extensions;
-namespace CommerceModule.Components.Pages.Shop.Components{using CommerceModule.Pages;
+namespace CommerceModule.Components.Pages.Shop.Components{
 
     public class ProductComp5 : ComponentBase
     {
