@@ -46,7 +46,7 @@ public abstract class PageTest : BunitContext
         [.. cut.FindAll(selector).Select(e => e.TextContent.Trim())];
 
     protected static string Toasts(IRenderedComponent<AdminLayout> admin) =>
-        string.Join("|", admin.FindAll(".toast .alert").Select(a => a.ClassName + ":" + a.TextContent.Trim()));
+        string.Join("|", admin.FindAll(".toast .alert").Select(a => a.ClassName + ":" + a.QuerySelector("span")!.TextContent));
 
     protected static IElement Button<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
         cut.FindAll("button").First(b => b.TextContent.Contains(text));

@@ -1,0 +1,116 @@
+using Bunit;
+using CommerceModule.Components.Pages.Category;
+using CommerceModule.Components.Pages.Product;
+using Common.Common;
+using AdminCategories = CommerceModule.Components.Pages.Category.ViewCategories;
+
+namespace CommerceModule.Tests;
+
+public class AdminTests : PageTest
+{
+    public AdminTests() => JSInterop.Setup<bool>("confirm", _ => true).SetResult(true);
+
+    [Fact]
+    public void Admin_categories_search_filter_clear_tree_and_delete()
+    {
+        var admin = RenderAdmin<AdminCategories>();
+        admin.WaitForAssertion(() => Assert.Equal(7, admin.FindAll("tbody tr").Count));
+
+        var search = admin.Find("input[placeholder='Search by name...']");
+        search.Input("phone");
+        search.KeyUp(Key.Enter);
+        admin.WaitForAssertion(() => Assert.Equal(["Phones"], Texts(admin, "td.font-medium")));
+        admin.Find("select").Change("true");
+        admin.WaitForAssertion(() => Assert.Empty(admin.FindAll("td.font-medium")));
+        Button(admin, "Clear").Click();
+        admin.WaitForAssertion(() => Assert.Equal(7, admin.FindAll("tbody tr").Count));
+
+        admin.FindAll("tbody tr").Single(r => r.TextContent.Contains("Outdoor")).QuerySelector("button")!.Click();
+        admin.WaitForAssertion(() => Assert.Equal(6, admin.FindAll("tbody tr").Count));
+        Assert.Equal("alert alert-success shadow-lg:Category deleted successfully", Toasts(admin));
+
+        Button(admin, "Tree").Click();
+        admin.WaitForAssertion(() => Assert.Equal(3, admin.FindComponents<CategoryTreeItem>().Count));
+        admin.FindComponents<CategoryTreeItem>()[0].Find("button").Click();
+        Assert.Equal($"http://localhost/manage-category/{Electronics}", Nav.Uri);
+    }
+
+    [Fact]
+    public void Admin_products_search_clear_and_delete()
+    {
+        var admin = RenderAdmin<ViewProducts>();
+        admin.WaitForAssertion(() => Assert.Equal(10, admin.FindAll("tbody tr").Count));
+
+        var search = admin.Find("input[placeholder='Search by name...']");
+        search.Input("pan");
+        search.KeyUp(Key.Enter);
+        admin.WaitForAssertion(() => Assert.Equal(["Cast Iron Pan"], Texts(admin, "td.font-medium")));
+        Button(admin, "Clear").Click();
+        admin.WaitForAssertion(() => Assert.Equal(10, admin.FindAll("tbody tr").Count));
+
+        admin.FindAll("tbody tr")[0].QuerySelector("button")!.Click();
+        admin.WaitForAssertion(() => Assert.DoesNotContain("Pixel Phone", Texts(admin, "td.font-medium")));
+        Assert.Equal("alert alert-success shadow-lg:Product deleted successfully", Toasts(admin));
+        Assert.Null(Data.GetProduct(PixelPhone));
+    }
+
+    [Fact]
+    public void Admin_products_page_through_and_a_refused_delete_shows_the_error()
+    {
+        var admin = RenderAdmin<ViewProducts>();
+        admin.WaitForAssertion(() => Assert.Equal(10, admin.FindAll("tbody tr").Count));
+        Assert.Equal(["«", "1", "2", "»"], Texts(admin.FindComponent<PaginationComp>(), "button"));
+
+        Button(admin, "2").Click();
+        admin.WaitForAssertion(() => Assert.Equal(["Work From Home Kit", "Camping Starter"], Texts(admin, "td.font-medium")));
+
+        Data.DeleteProduct(CampingStarter);
+        admin.FindAll("tbody tr")[1].QuerySelector("button")!.Click();
+        admin.WaitForAssertion(() => Assert.Equal("alert alert-error shadow-lg:Failed to delete product", Toasts(admin)));
+    }
+
+    [Fact]
+    public void Manage_category_saves_nothing_without_an_english_name_then_creates_the_category()
+    {
+        var admin = RenderAdmin<ManageCategory>();
+        admin.WaitForAssertion(() => admin.Find("input.input-bordered"));
+
+        admin.Find("form").Submit();
+        Assert.Equal(7, Data.Categories.Count);
+        Assert.Equal("", Toasts(admin));
+
+        admin.Find("input.input-bordered").Input("Garden");
+        Button(admin, "Deutsch").Click();
+        admin.Find("input.input-bordered").Input("Garten");
+        Button(admin, "Add Spec").Click();
+        admin.Find("input[placeholder='e.g. Series']").Change("Season");
+        admin.Find("input.toggle").Change(true);
+        Button(admin, "Root Category").Click();
+        admin.WaitForAssertion(() => admin.FindAll("div.cursor-pointer").Single(d => d.TextContent.Contains("Outdoor")).Click());
+        admin.Find("form").Submit();
+
+        admin.WaitForAssertion(() => Assert.Equal("alert alert-success shadow-lg:Category created successfully!", Toasts(admin)));
+        Assert.Equal(8, Data.Categories.Count);
+        var created = Data.Categories[^1];
+        Assert.Equal(["en:Garden", "ar:", "es:", "de:Garten"], created.Translations!.Select(t => $"{t.Language}:{t.Info.Name}"));
+        Assert.Equal("Season", created.Translations![3].Info.TechnicalDetails!.Single().Key);
+        Assert.True(created.IsBundle);
+        Assert.Equal(Data.Categories[5].Id, created.ParentCategoryId);
+        admin.WaitForAssertion(() => Assert.Equal("", admin.Find("input.input-bordered").GetAttribute("value")));
+    }
+
+    [Fact]
+    public void Manage_category_opens_an_existing_category_and_saves_the_edit()
+    {
+        var admin = RenderAdmin<ManageCategory>(Phones.ToString());
+        admin.WaitForAssertion(() => Assert.Equal("Phones", admin.Find("input.input-bordered").GetAttribute("value")));
+        admin.WaitForAssertion(() => Assert.Equal("Electronics", admin.Find("button.select span").TextContent));
+
+        admin.Find("input.input-bordered").Input("Mobile Phones");
+        admin.Find("form").Submit();
+
+        admin.WaitForAssertion(() => Assert.Equal("alert alert-success shadow-lg:Category updated successfully!", Toasts(admin)));
+        Assert.Equal("Mobile Phones", Data.GetCategory(Phones)!.Translations![0].Info.Name);
+        Assert.Equal(Electronics, Data.GetCategory(Phones)!.ParentCategoryId);
+    }
+}
