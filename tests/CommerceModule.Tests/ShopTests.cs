@@ -37,6 +37,7 @@ public class ShopTests : PageTest
 
     [Theory]
     [InlineData("select", "true", "Work From Home Kit,Camping Starter")]
+    [InlineData("select", "false", "Pixel Phone,Galaxy Mini,Air Laptop,Pro Laptop,Wireless Headphones,Cast Iron Pan,Stock Pot,Desk Lamp,Two-Person Tent,Trail Backpack")]
     [InlineData("input[placeholder='Max Price']", "45", "Desk Lamp")]
     [InlineData("input[placeholder='Min Discount']", "20", "Wireless Headphones,Stock Pot")]
     public void Shop_filters_narrow_the_products(string field, string value, string expected)

@@ -8,7 +8,7 @@ internal static class ApiQuery
 {
     public static string Build(Pagination pagination, params (string Name, object? Value)[] filter)
     {
-        var parts = filter.Where(p => p.Value is not (null or "" or false))
+        var parts = filter.Where(p => p.Value is not (null or ""))
             .Select(p => $"{p.Name}={Uri.EscapeDataString(Convert.ToString(p.Value, System.Globalization.CultureInfo.InvariantCulture)!)}")
             .Append($"page={pagination.CurrentPage}").Append($"pageSize={pagination.PageSize}");
         return "?" + string.Join("&", parts);
