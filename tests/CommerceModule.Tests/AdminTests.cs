@@ -78,6 +78,7 @@ public class AdminTests : PageTest
         admin.Find("form").Submit();
         Assert.Equal(7, Data.Categories.Count);
         Assert.Equal("", Toasts(admin));
+        Assert.Equal("The English name is required.", admin.Find("div.text-error").TextContent);
 
         admin.Find("input.input-bordered").Input("Garden");
         Button(admin, "Deutsch").Click();
@@ -90,6 +91,7 @@ public class AdminTests : PageTest
         admin.Find("form").Submit();
 
         admin.WaitForAssertion(() => Assert.Equal("alert alert-success shadow-lg:Category created successfully!", Toasts(admin)));
+        Assert.Empty(admin.FindAll("div.text-error"));
         Assert.Equal(8, Data.Categories.Count);
         var created = Data.Categories[^1];
         Assert.Equal(["en:Garden", "ar:", "es:", "de:Garten"], created.Translations!.Select(t => $"{t.Language}:{t.Info.Name}"));

@@ -28,6 +28,7 @@ public class ShopTests : PageTest
     {
         var shop = Render<Shop>();
         shop.WaitForAssertion(() => Assert.Equal(12, shop.FindComponents<ProductComp4>().Count));
+        Assert.Equal("", shop.Find("select").GetAttribute("value"));
 
         shop.Find("input[placeholder='Search products...']").Change("LAPTOP");
         shop.Find("form").Submit();
@@ -76,7 +77,7 @@ public class ShopTests : PageTest
         Assert.Equal($"/shop?categoryId={Electronics}", electronics.Find("a").GetAttribute("href"));
         electronics.Find("button").Click();
 
-        Assert.Equal(["Electronics", "Phones", "Laptops"], Texts(electronics, "span.font-bold"));
+        electronics.WaitForAssertion(() => Assert.Equal(["Electronics", "Phones", "Laptops"], Texts(electronics, "span.font-bold")));
     }
 
     [Fact]
