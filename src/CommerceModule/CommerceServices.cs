@@ -27,6 +27,7 @@ public static class CommerceServices
         services.AddScoped<ToastService>();
         services.AddScoped<IToastService>(sp => sp.GetRequiredService<ToastService>());
         services.AddScoped<IValidator<CategoryVM>, CategoryValidator>();
+        services.AddScoped<IValidator<ProductVM>, ProductValidator>();
         return services;
     }
 }

@@ -19,6 +19,10 @@ app.MapGet("/api/products", (Store store, HttpResponse response, string? name, G
 });
 app.MapGet("/api/products/{id:guid}", (Store store, Guid id) =>
     store.GetProduct(id) is { } product ? Results.Ok(product) : Results.NotFound());
+app.MapPost("/api/products", (Store store, ProductVM product) =>
+    Results.Created($"/api/products/{store.AddProduct(product).Id}", product));
+app.MapPut("/api/products/{id:guid}", (Store store, Guid id, ProductVM product) =>
+    store.UpdateProduct(id, product) ? Results.Ok(product) : Results.NotFound());
 app.MapDelete("/api/products/{id:guid}", (Store store, Guid id) =>
     store.DeleteProduct(id) ? Results.Ok(true) : Results.NotFound(false));
 

@@ -66,6 +66,22 @@ public class Store
 
     public bool DeleteCategory(Guid id) => Categories.RemoveAll(c => c.Id == id) > 0;
 
+    public ProductVM AddProduct(ProductVM product)
+    {
+        product.Id = Guid.NewGuid();
+        Products.Add(product);
+        return product;
+    }
+
+    public bool UpdateProduct(Guid id, ProductVM product)
+    {
+        var index = Products.FindIndex(p => p.Id == id);
+        if (index < 0) return false;
+        product.Id = id;
+        Products[index] = product;
+        return true;
+    }
+
     public bool DeleteProduct(Guid id) => Products.RemoveAll(p => p.Id == id) > 0;
 
     private static bool HasName(List<CategoryTranslationVM>? translations, string name) =>

@@ -2,6 +2,7 @@ using Bunit;
 using CommerceModule.Components.Pages.Category;
 using CommerceModule.Components.Pages.Product;
 using Common.Common;
+using CommerceModule.Extensions;
 using AdminCategories = CommerceModule.Components.Pages.Category.ViewCategories;
 
 namespace CommerceModule.Tests;
@@ -114,5 +115,40 @@ public class AdminTests : PageTest
         admin.WaitForAssertion(() => Assert.Equal("alert alert-success shadow-lg:Category updated successfully!", Toasts(admin)));
         Assert.Equal("Mobile Phones", Data.GetCategory(Phones)!.Translations![0].Info.Name);
         Assert.Equal(Electronics, Data.GetCategory(Phones)!.ParentCategoryId);
+    }
+
+    [Fact]
+    public void Manage_product_creates_a_bundle_and_edits_a_product()
+    {
+        var admin = RenderAdmin<ManageProduct>();
+        admin.WaitForAssertion(() => admin.Find("input.input-bordered"));
+        admin.Find("form").Submit();
+        Assert.Equal("The English name is required.", admin.Find("div.text-error").TextContent);
+        Assert.Equal(12, Data.Products.Count);
+
+        admin.Find("input.input-bordered").Input("Picnic Set");
+        admin.Find("input[placeholder='Price']").Change("80");
+        Button(admin, "Select Category").Click();
+        admin.WaitForAssertion(() => admin.FindAll("div.cursor-pointer").Single(d => d.TextContent.Contains("Outdoor")).Click());
+        admin.Find("input.toggle").Change(true);
+        admin.FindAll("label").Single(l => l.TextContent.Contains("Stock Pot")).QuerySelector("input")!.Change(true);
+        admin.FindAll("label").Single(l => l.TextContent.Contains("Desk Lamp")).QuerySelector("input")!.Change(true);
+        admin.Find("form").Submit();
+
+        admin.WaitForAssertion(() => Assert.Equal("alert alert-success shadow-lg:Product created successfully!", Toasts(admin)));
+        Assert.Empty(admin.FindAll("div.text-error"));
+        var created = Data.GetProduct(Data.Products[^1].Id!.Value)!;
+        Assert.Equal(["Picnic Set", "Outdoor", "80"], [created.Translations.GetName("en"), created.CategoryName!, $"{created.Price}"]);
+        Assert.Equal(["Stock Pot", "Desk Lamp"], created.ChildProducts!.Select(c => c.Translations.GetName("en")));
+
+        var edit = RenderAdmin<ManageProduct>(PixelPhone.ToString());
+        edit.WaitForAssertion(() => Assert.Equal("Pixel Phone", edit.Find("input.input-bordered").GetAttribute("value")));
+        Assert.Equal("699", edit.Find("input[placeholder='Price']").GetAttribute("value"));
+        edit.Find("input[placeholder='Price']").Change("650");
+        edit.Find("form").Submit();
+
+        edit.WaitForAssertion(() => Assert.Equal("alert alert-success shadow-lg:Product updated successfully!", Toasts(edit)));
+        Assert.Equal([650.0, 10.0], [Data.GetProduct(PixelPhone)!.Price!.Value, Data.GetProduct(PixelPhone)!.Discount!.Value]);
+        Assert.Equal("Pixel Phone", Data.GetProduct(PixelPhone)!.Translations.GetName("en"));
     }
 }

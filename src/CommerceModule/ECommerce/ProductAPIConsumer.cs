@@ -24,6 +24,12 @@ public class ProductAPIConsumer(HttpClient http)
         return await response.Content.ReadFromJsonAsync<ProductVM>();
     }
 
+    public async Task CreateProduct(ProductVM product) =>
+        (await http.PostAsJsonAsync("api/products", product)).EnsureSuccessStatusCode();
+
+    public async Task UpdateProduct(ProductVM product) =>
+        (await http.PutAsJsonAsync($"api/products/{product.Id}", product)).EnsureSuccessStatusCode();
+
     public async Task<bool> DeleteProduct(string id) =>
         (await http.DeleteAsync($"api/products/{id}")).IsSuccessStatusCode;
 }
