@@ -33,7 +33,7 @@ public class AdminTests : PageTest
         Button(admin, "Tree").Click();
         admin.WaitForAssertion(() => Assert.Equal(3, admin.FindComponents<CategoryTreeItem>().Count));
         admin.FindComponents<CategoryTreeItem>()[0].Find("button").Click();
-        Assert.Equal($"http://localhost/manage-category/{Electronics}", Nav.Uri);
+        admin.WaitForAssertion(() => Assert.Equal($"http://localhost/manage-category/{Electronics}", Nav.Uri));
     }
 
     [Fact]
@@ -77,15 +77,16 @@ public class AdminTests : PageTest
         admin.WaitForAssertion(() => admin.Find("input.input-bordered"));
 
         admin.Find("form").Submit();
+        admin.WaitForAssertion(() => Assert.Equal("The English name is required.", admin.Find("div.text-error").TextContent));
         Assert.Equal(7, Data.Categories.Count);
         Assert.Equal("", Toasts(admin));
-        Assert.Equal("The English name is required.", admin.Find("div.text-error").TextContent);
 
         admin.Find("input.input-bordered").Input("Garden");
         Button(admin, "Deutsch").Click();
+        admin.WaitForAssertion(() => Assert.Contains("btn-primary", Button(admin, "Deutsch").ClassName));
         admin.Find("input.input-bordered").Input("Garten");
         Button(admin, "Add Spec").Click();
-        admin.Find("input[placeholder='e.g. Series']").Change("Season");
+        admin.WaitForElement("input[placeholder='e.g. Series']").Change("Season");
         admin.Find("input.toggle").Change(true);
         Button(admin, "Root Category").Click();
         admin.WaitForAssertion(() => admin.FindAll("div.cursor-pointer").Single(d => d.TextContent.Contains("Outdoor")).Click());
@@ -123,7 +124,7 @@ public class AdminTests : PageTest
         var admin = RenderAdmin<ManageProduct>();
         admin.WaitForAssertion(() => admin.Find("input.input-bordered"));
         admin.Find("form").Submit();
-        Assert.Equal("The English name is required.", admin.Find("div.text-error").TextContent);
+        admin.WaitForAssertion(() => Assert.Equal("The English name is required.", admin.Find("div.text-error").TextContent));
         Assert.Equal(12, Data.Products.Count);
 
         admin.Find("input.input-bordered").Input("Picnic Set");
@@ -131,7 +132,7 @@ public class AdminTests : PageTest
         Button(admin, "Select Category").Click();
         admin.WaitForAssertion(() => admin.FindAll("div.cursor-pointer").Single(d => d.TextContent.Contains("Outdoor")).Click());
         admin.Find("input.toggle").Change(true);
-        admin.FindAll("label").Single(l => l.TextContent.Contains("Stock Pot")).QuerySelector("input")!.Change(true);
+        admin.WaitForAssertion(() => admin.FindAll("label").Single(l => l.TextContent.Contains("Stock Pot")).QuerySelector("input")!.Change(true));
         admin.FindAll("label").Single(l => l.TextContent.Contains("Desk Lamp")).QuerySelector("input")!.Change(true);
         admin.Find("form").Submit();
 

@@ -59,7 +59,7 @@ public class ShopTests : PageTest
         var byCategory = Render<Shop>();
         byCategory.WaitForAssertion(() => Assert.Equal(
             ["Pixel Phone", "Galaxy Mini", "Air Laptop", "Pro Laptop", "Wireless Headphones"], Texts(byCategory, "h3")));
-        Assert.Equal("Electronics", byCategory.FindComponent<CategoryTreeSelect>().Find("button span").TextContent);
+        byCategory.WaitForAssertion(() => Assert.Equal("Electronics", byCategory.FindComponent<CategoryTreeSelect>().Find("button span").TextContent));
 
         await DisposeComponentsAsync();
         Nav.NavigateTo("/shop?IsBundle=true");
@@ -106,7 +106,7 @@ public class ShopTests : PageTest
         Assert.Equal(2, page.FindComponent<ImageViewer>().FindAll("img").Count);
 
         Button(page, "Technical Details").Click();
-        Assert.Equal(["Screen", "Storage"], Texts(page, "dt"));
+        page.WaitForAssertion(() => Assert.Equal(["Screen", "Storage"], Texts(page, "dt")));
 
         Button(page, "Favorite").Click();
         page.WaitForAssertion(() => Assert.Contains("btn-error", Button(page, "Favorite").ClassName));
