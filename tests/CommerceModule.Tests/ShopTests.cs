@@ -121,6 +121,12 @@ public class ShopTests : PageTest
         var bundle = Render<ProductPage>(p => p.Add(x => x.Id, WorkFromHomeKit));
         bundle.WaitForAssertion(() => Assert.Equal(["Air Laptop", "Wireless Headphones", "Desk Lamp"], Texts(bundle, "h4")));
         Assert.Contains("3 Items", bundle.Markup);
+        Assert.Equal("1187.12 $", bundle.Find("span.text-3xl").TextContent.Trim());
+
+        Data.Products.Single(p => p.Id == PixelPhone).Discount = null;
+        var undiscounted = Render<ProductPage>(p => p.Add(x => x.Id, PixelPhone));
+        undiscounted.WaitForAssertion(() => Assert.Equal("699 $", undiscounted.Find("span.text-3xl").TextContent.Trim()));
+        Assert.Empty(undiscounted.FindAll("span.line-through"));
 
         var unknown = Render<ProductPage>(p => p.Add(x => x.Id, Guid.NewGuid()));
         unknown.WaitForAssertion(() => Assert.Equal("Product not found", unknown.Find("h2").TextContent));

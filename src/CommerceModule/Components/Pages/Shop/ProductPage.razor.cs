@@ -115,7 +115,7 @@ public class ProductPage : ComponentBase
             builder.AddAttribute(42, "class", "flex items-center gap-4");
             builder.OpenElement(43, "span");
             builder.AddAttribute(44, "class", "text-3xl font-bold text-primary");
-            builder.AddContent(45, _product.Price * (1 - _product.Discount / 100));
+            builder.AddContent(45, Math.Round(_product.Price.GetValueOrDefault() * (1 - _product.Discount.GetValueOrDefault() / 100), 2));
             builder.AddMarkupContent(46, " $\n                        ");
             builder.CloseElement();
             if (_product.Discount > 0)
