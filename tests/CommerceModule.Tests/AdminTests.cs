@@ -17,22 +17,25 @@ public class AdminTests : PageTest
         var admin = RenderAdmin<AdminCategories>();
         admin.WaitForAssertion(() => Assert.Equal(7, admin.FindAll("tbody tr").Count));
 
-        var search = admin.Find("input[placeholder='Search by name...']");
-        search.Input("phone");
-        search.KeyUp(Key.Enter);
+        Act(admin, () =>
+        {
+            var search = admin.Find("input[placeholder='Search by name...']");
+            search.Input("phone");
+            search.KeyUp(Key.Enter);
+        });
         admin.WaitForAssertion(() => Assert.Equal(["Phones"], Texts(admin, "td.font-medium")));
-        admin.Find("select").Change("true");
-        admin.WaitForAssertion(() => Assert.Empty(admin.FindAll("td.font-medium")));
-        Button(admin, "Clear").Click();
+        Act(admin, () => admin.Find("select").Change("true"));
+        admin.WaitForAssertion(() => Assert.Equal("No categories found.", admin.Find("tbody td").TextContent));
+        Act(admin, () => Button(admin, "Clear").Click());
         admin.WaitForAssertion(() => Assert.Equal(7, admin.FindAll("tbody tr").Count));
 
-        admin.FindAll("tbody tr").Single(r => r.TextContent.Contains("Outdoor")).QuerySelector("button")!.Click();
+        Act(admin, () => admin.FindAll("tbody tr").Single(r => r.TextContent.Contains("Outdoor")).QuerySelector("button")!.Click());
         admin.WaitForAssertion(() => Assert.Equal(6, admin.FindAll("tbody tr").Count));
         Assert.Equal("alert alert-success shadow-lg:Category deleted successfully", Toasts(admin));
 
-        Button(admin, "Tree").Click();
+        Act(admin, () => Button(admin, "Tree").Click());
         admin.WaitForAssertion(() => Assert.Equal(3, admin.FindComponents<CategoryTreeItem>().Count));
-        admin.FindComponents<CategoryTreeItem>()[0].Find("button").Click();
+        Act(admin, () => admin.FindComponents<CategoryTreeItem>()[0].Find("button").Click());
         admin.WaitForAssertion(() => Assert.Equal($"http://localhost/manage-category/{Electronics}", Nav.Uri));
     }
 
@@ -42,14 +45,17 @@ public class AdminTests : PageTest
         var admin = RenderAdmin<ViewProducts>();
         admin.WaitForAssertion(() => Assert.Equal(10, admin.FindAll("tbody tr").Count));
 
-        var search = admin.Find("input[placeholder='Search by name...']");
-        search.Input("pan");
-        search.KeyUp(Key.Enter);
+        Act(admin, () =>
+        {
+            var search = admin.Find("input[placeholder='Search by name...']");
+            search.Input("pan");
+            search.KeyUp(Key.Enter);
+        });
         admin.WaitForAssertion(() => Assert.Equal(["Cast Iron Pan"], Texts(admin, "td.font-medium")));
-        Button(admin, "Clear").Click();
+        Act(admin, () => Button(admin, "Clear").Click());
         admin.WaitForAssertion(() => Assert.Equal(10, admin.FindAll("tbody tr").Count));
 
-        admin.FindAll("tbody tr")[0].QuerySelector("button")!.Click();
+        Act(admin, () => admin.FindAll("tbody tr")[0].QuerySelector("button")!.Click());
         admin.WaitForAssertion(() => Assert.DoesNotContain("Pixel Phone", Texts(admin, "td.font-medium")));
         Assert.Equal("alert alert-success shadow-lg:Product deleted successfully", Toasts(admin));
         Assert.Null(Data.GetProduct(PixelPhone));
@@ -62,11 +68,11 @@ public class AdminTests : PageTest
         admin.WaitForAssertion(() => Assert.Equal(10, admin.FindAll("tbody tr").Count));
         Assert.Equal(["«", "1", "2", "»"], Texts(admin.FindComponent<PaginationComp>(), "button"));
 
-        Button(admin, "2").Click();
+        Act(admin, () => Button(admin, "2").Click());
         admin.WaitForAssertion(() => Assert.Equal(["Work From Home Kit", "Camping Starter"], Texts(admin, "td.font-medium")));
 
         Data.DeleteProduct(CampingStarter);
-        admin.FindAll("tbody tr")[1].QuerySelector("button")!.Click();
+        Act(admin, () => admin.FindAll("tbody tr")[1].QuerySelector("button")!.Click());
         admin.WaitForAssertion(() => Assert.Equal("alert alert-error shadow-lg:Failed to delete product", Toasts(admin)));
     }
 
@@ -76,21 +82,21 @@ public class AdminTests : PageTest
         var admin = RenderAdmin<ManageCategory>();
         admin.WaitForAssertion(() => admin.Find("input.input-bordered"));
 
-        admin.Find("form").Submit();
+        Act(admin, () => admin.Find("form").Submit());
         admin.WaitForAssertion(() => Assert.Equal("The English name is required.", admin.Find("div.text-error").TextContent));
         Assert.Equal(7, Data.Categories.Count);
         Assert.Equal("", Toasts(admin));
 
-        admin.Find("input.input-bordered").Input("Garden");
-        Button(admin, "Deutsch").Click();
+        Act(admin, () => admin.Find("input.input-bordered").Input("Garden"));
+        Act(admin, () => Button(admin, "Deutsch").Click());
         admin.WaitForAssertion(() => Assert.Contains("btn-primary", Button(admin, "Deutsch").ClassName));
-        admin.Find("input.input-bordered").Input("Garten");
-        Button(admin, "Add Spec").Click();
+        Act(admin, () => admin.Find("input.input-bordered").Input("Garten"));
+        Act(admin, () => Button(admin, "Add Spec").Click());
         admin.WaitForElement("input[placeholder='e.g. Series']").Change("Season");
-        admin.Find("input.toggle").Change(true);
-        Button(admin, "Root Category").Click();
+        Act(admin, () => admin.Find("input.toggle").Change(true));
+        Act(admin, () => Button(admin, "Root Category").Click());
         admin.WaitForAssertion(() => admin.FindAll("div.cursor-pointer").Single(d => d.TextContent.Contains("Outdoor")).Click());
-        admin.Find("form").Submit();
+        Act(admin, () => admin.Find("form").Submit());
 
         admin.WaitForAssertion(() => Assert.Equal("alert alert-success shadow-lg:Category created successfully!", Toasts(admin)));
         Assert.Empty(admin.FindAll("div.text-error"));
@@ -110,8 +116,8 @@ public class AdminTests : PageTest
         admin.WaitForAssertion(() => Assert.Equal("Phones", admin.Find("input.input-bordered").GetAttribute("value")));
         admin.WaitForAssertion(() => Assert.Equal("Electronics", admin.Find("button.select span").TextContent));
 
-        admin.Find("input.input-bordered").Input("Mobile Phones");
-        admin.Find("form").Submit();
+        Act(admin, () => admin.Find("input.input-bordered").Input("Mobile Phones"));
+        Act(admin, () => admin.Find("form").Submit());
 
         admin.WaitForAssertion(() => Assert.Equal("alert alert-success shadow-lg:Category updated successfully!", Toasts(admin)));
         Assert.Equal("Mobile Phones", Data.GetCategory(Phones)!.Translations![0].Info.Name);
@@ -123,18 +129,18 @@ public class AdminTests : PageTest
     {
         var admin = RenderAdmin<ManageProduct>();
         admin.WaitForAssertion(() => admin.Find("input.input-bordered"));
-        admin.Find("form").Submit();
+        Act(admin, () => admin.Find("form").Submit());
         admin.WaitForAssertion(() => Assert.Equal("The English name is required.", admin.Find("div.text-error").TextContent));
         Assert.Equal(12, Data.Products.Count);
 
-        admin.Find("input.input-bordered").Input("Picnic Set");
-        admin.Find("input[placeholder='Price']").Change("80");
-        Button(admin, "Select Category").Click();
+        Act(admin, () => admin.Find("input.input-bordered").Input("Picnic Set"));
+        Act(admin, () => admin.Find("input[placeholder='Price']").Change("80"));
+        Act(admin, () => Button(admin, "Select Category").Click());
         admin.WaitForAssertion(() => admin.FindAll("div.cursor-pointer").Single(d => d.TextContent.Contains("Outdoor")).Click());
-        admin.Find("input.toggle").Change(true);
+        Act(admin, () => admin.Find("input.toggle").Change(true));
         admin.WaitForAssertion(() => admin.FindAll("label").Single(l => l.TextContent.Contains("Stock Pot")).QuerySelector("input")!.Change(true));
-        admin.FindAll("label").Single(l => l.TextContent.Contains("Desk Lamp")).QuerySelector("input")!.Change(true);
-        admin.Find("form").Submit();
+        Act(admin, () => admin.FindAll("label").Single(l => l.TextContent.Contains("Desk Lamp")).QuerySelector("input")!.Change(true));
+        Act(admin, () => admin.Find("form").Submit());
 
         admin.WaitForAssertion(() => Assert.Equal("alert alert-success shadow-lg:Product created successfully!", Toasts(admin)));
         Assert.Empty(admin.FindAll("div.text-error"));
@@ -145,8 +151,8 @@ public class AdminTests : PageTest
         var edit = RenderAdmin<ManageProduct>(PixelPhone.ToString());
         edit.WaitForAssertion(() => Assert.Equal("Pixel Phone", edit.Find("input.input-bordered").GetAttribute("value")));
         Assert.Equal("699", edit.Find("input[placeholder='Price']").GetAttribute("value"));
-        edit.Find("input[placeholder='Price']").Change("650");
-        edit.Find("form").Submit();
+        Act(edit, () => edit.Find("input[placeholder='Price']").Change("650"));
+        Act(edit, () => edit.Find("form").Submit());
 
         edit.WaitForAssertion(() => Assert.Equal("alert alert-success shadow-lg:Product updated successfully!", Toasts(edit)));
         Assert.Equal([650.0, 10.0], [Data.GetProduct(PixelPhone)!.Price!.Value, Data.GetProduct(PixelPhone)!.Discount!.Value]);

@@ -42,6 +42,10 @@ public abstract class PageTest : BunitContext
             b.CloseComponent();
         }));
 
+    // Finds and fires in one step on the renderer's thread: a render from a load that ends in between would leave a found element stale.
+    protected static void Act<T>(IRenderedComponent<T> cut, Action interaction) where T : IComponent =>
+        cut.InvokeAsync(interaction).GetAwaiter().GetResult();
+
     protected static List<string> Texts<T>(IRenderedComponent<T> cut, string selector) where T : IComponent =>
         [.. cut.FindAll(selector).Select(e => e.TextContent.Trim())];
 

@@ -30,8 +30,8 @@ public class ShopTests : PageTest
         shop.WaitForAssertion(() => Assert.Equal(12, shop.FindComponents<ProductComp4>().Count));
         Assert.Equal("", shop.Find("select").GetAttribute("value"));
 
-        shop.Find("input[placeholder='Search products...']").Change("LAPTOP");
-        shop.Find("form").Submit();
+        Act(shop, () => shop.Find("input[placeholder='Search products...']").Change("LAPTOP"));
+        Act(shop, () => shop.Find("form").Submit());
 
         shop.WaitForAssertion(() => Assert.Equal(["Air Laptop", "Pro Laptop"], Texts(shop, "h3")));
     }
@@ -46,8 +46,8 @@ public class ShopTests : PageTest
         var shop = Render<Shop>();
         shop.WaitForAssertion(() => Assert.Equal(12, shop.FindComponents<ProductComp4>().Count));
 
-        shop.Find(field).Change(value);
-        shop.Find("form").Submit();
+        Act(shop, () => shop.Find(field).Change(value));
+        Act(shop, () => shop.Find("form").Submit());
 
         shop.WaitForAssertion(() => Assert.Equal(expected.Split(','), Texts(shop, "h3")));
     }
@@ -75,7 +75,7 @@ public class ShopTests : PageTest
 
         var electronics = tree.FindComponents<CategoryTreeItem>().Single(i => i.Instance.Category.Id == Electronics);
         Assert.Equal($"/shop?categoryId={Electronics}", electronics.Find("a").GetAttribute("href"));
-        electronics.Find("button").Click();
+        Act(electronics, () => electronics.Find("button").Click());
 
         electronics.WaitForAssertion(() => Assert.Equal(["Electronics", "Phones", "Laptops"], Texts(electronics, "span.font-bold")));
     }
@@ -86,13 +86,13 @@ public class ShopTests : PageTest
         var page = Render<ViewCategory>(p => p.Add(c => c.Id, Electronics.ToString()));
         page.WaitForAssertion(() => Assert.Equal(2, page.FindComponents<CategoryComp>().Count));
 
-        page.FindComponents<CategoryComp>().Single(c => c.Instance.Category.Id == Phones).Find("button").Click();
+        Act(page, () => page.FindComponents<CategoryComp>().Single(c => c.Instance.Category.Id == Phones).Find("button").Click());
 
         page.WaitForAssertion(() => Assert.Equal($"http://localhost/shop?categoryId={Phones}", Nav.Uri));
         Assert.Equal(Phones, ShopState.CategoryId);
 
         var bundleCard = Render<CategoryComp>(p => p.Add(c => c.Category, Data.GetCategory(BundleCategory)));
-        bundleCard.Find("button").Click();
+        Act(bundleCard, () => bundleCard.Find("button").Click());
         bundleCard.WaitForAssertion(() => Assert.Equal($"http://localhost/shop?categoryId={BundleCategory}&IsBundle=true", Nav.Uri));
     }
 
@@ -105,13 +105,13 @@ public class ShopTests : PageTest
         Assert.Equal("Phones", page.Find("span.rounded-full").TextContent);
         Assert.Equal(2, page.FindComponent<ImageViewer>().FindAll("img").Count);
 
-        Button(page, "Technical Details").Click();
+        Act(page, () => Button(page, "Technical Details").Click());
         page.WaitForAssertion(() => Assert.Equal(["Screen", "Storage"], Texts(page, "dt")));
 
-        Button(page, "Favorite").Click();
+        Act(page, () => Button(page, "Favorite").Click());
         page.WaitForAssertion(() => Assert.Contains("btn-error", Button(page, "Favorite").ClassName));
         Assert.True(ShopState.IsFavorite(PixelPhone.ToString()));
-        Button(page, "Favorite").Click();
+        Act(page, () => Button(page, "Favorite").Click());
         page.WaitForAssertion(() => Assert.Contains("btn-outline", Button(page, "Favorite").ClassName));
     }
 
@@ -140,7 +140,7 @@ public class ShopTests : PageTest
         Assert.Equal(["Two-Person Tent", "Trail Backpack", "Cast Iron Pan"], Texts(page, "li"));
         Assert.Equal("$367.08", page.Find("span.text-red-600").TextContent.Trim());
 
-        page.FindAll("button")[1].Click();
+        Act(page, () => page.FindAll("button")[1].Click());
 
         page.WaitForAssertion(() => Assert.Contains("text-red-500", page.FindAll("button")[1].ClassName));
         Assert.True(ShopState.IsFavorite(CampingStarter.ToString()));
@@ -155,7 +155,7 @@ public class ShopTests : PageTest
         var app = Render<Routes>();
 
         app.WaitForAssertion(() => Assert.Contains("btn-error", Button(app, "Favorite").ClassName));
-        Button(app, "Favorite").Click();
+        Act(app, () => Button(app, "Favorite").Click());
         app.WaitForAssertion(() => Assert.Contains("btn-outline", Button(app, "Favorite").ClassName));
         var saved = JSInterop.VerifyInvoke("localStorage.setItem").Arguments;
         Assert.Equal(["shop_favorites", "[]"], saved);
