@@ -92,7 +92,7 @@ public class AdminTests : PageTest
         admin.WaitForAssertion(() => Assert.Contains("btn-primary", Button(admin, "Deutsch").ClassName));
         Act(admin, () => admin.Find("input.input-bordered").Input("Garten"));
         Act(admin, () => Button(admin, "Add Spec").Click());
-        admin.WaitForElement("input[placeholder='e.g. Series']").Change("Season");
+        Act(admin, () => admin.Find("input[placeholder='e.g. Series']").Change("Season"));
         Act(admin, () => admin.Find("input.toggle").Change(true));
         Act(admin, () => Button(admin, "Root Category").Click());
         admin.WaitForAssertion(() => admin.FindAll("div.cursor-pointer").Single(d => d.TextContent.Contains("Outdoor")).Click());
