@@ -102,6 +102,8 @@ public class ShopTests : PageTest
         var page = Render<ProductPage>(p => p.Add(x => x.Id, PixelPhone));
         page.WaitForAssertion(() => Assert.Equal("Pixel Phone", page.Find("h1").TextContent));
         Assert.Equal("629.1 $", page.Find("span.text-3xl").TextContent.Trim());
+        Assert.Equal("699 $", page.Find("span.line-through").TextContent);
+        Assert.Equal("-10%", page.Find("span.bg-green-500").TextContent.Trim());
         Assert.Equal("Phones", page.Find("span.rounded-full").TextContent);
         Assert.Equal(2, page.FindComponent<ImageViewer>().FindAll("img").Count);
 
