@@ -40,6 +40,21 @@ public class AdminTests : PageTest
     }
 
     [Fact]
+    public void Admin_categories_search_button_starts_from_the_first_page()
+    {
+        for (var i = 0; i < 4; i++)
+            Data.AddCategory(new() { Translations = [new() { Language = "en", Info = new() { Name = $"Extra {i}" } }] });
+        var admin = RenderAdmin<AdminCategories>();
+        admin.WaitForAssertion(() => Assert.Equal(10, admin.FindAll("tbody tr").Count));
+        Act(admin, () => Button(admin, "2").Click());
+        admin.WaitForAssertion(() => Assert.Equal(["Extra 3"], Texts(admin, "td.font-medium")));
+
+        Act(admin, () => admin.Find("input[placeholder='Search by name...']").Input("phone"));
+        Act(admin, () => admin.Find("div.relative button").Click());
+        admin.WaitForAssertion(() => Assert.Equal(["Phones"], Texts(admin, "td.font-medium")));
+    }
+
+    [Fact]
     public void Admin_products_search_clear_and_delete()
     {
         var admin = RenderAdmin<ViewProducts>();
@@ -74,6 +89,10 @@ public class AdminTests : PageTest
         Data.DeleteProduct(CampingStarter);
         Act(admin, () => admin.FindAll("tbody tr")[1].QuerySelector("button")!.Click());
         admin.WaitForAssertion(() => Assert.Equal("alert alert-error shadow-lg:Failed to delete product", Toasts(admin)));
+
+        Act(admin, () => admin.Find("input[placeholder='Search by name...']").Input("pan"));
+        Act(admin, () => admin.Find("div.relative button").Click());
+        admin.WaitForAssertion(() => Assert.Equal(["Cast Iron Pan"], Texts(admin, "td.font-medium")));
     }
 
     [Fact]

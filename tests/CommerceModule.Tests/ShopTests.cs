@@ -34,6 +34,8 @@ public class ShopTests : PageTest
         Act(shop, () => shop.Find("form").Submit());
 
         shop.WaitForAssertion(() => Assert.Equal(["Air Laptop", "Pro Laptop"], Texts(shop, "h3")));
+        Assert.Equal([1019.15.ToString("C"), 2279.05.ToString("C")], Texts(shop, "span.text-2xl"));
+        Assert.Equal([1199.0.ToString("C"), 2399.0.ToString("C")], Texts(shop, "span.line-through"));
     }
 
     [Theory]
@@ -60,6 +62,8 @@ public class ShopTests : PageTest
         byCategory.WaitForAssertion(() => Assert.Equal(
             ["Pixel Phone", "Galaxy Mini", "Air Laptop", "Pro Laptop", "Wireless Headphones"], Texts(byCategory, "h3")));
         byCategory.WaitForAssertion(() => Assert.Equal("Electronics", byCategory.FindComponent<CategoryTreeSelect>().Find("button span").TextContent));
+        Nav.NavigateTo("/shop");
+        byCategory.WaitForAssertion(() => Assert.Equal(12, byCategory.FindComponents<ProductComp4>().Count));
 
         await DisposeComponentsAsync();
         Nav.NavigateTo("/shop?IsBundle=true");

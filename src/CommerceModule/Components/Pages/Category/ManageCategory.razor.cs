@@ -40,8 +40,9 @@ namespace CommerceModule.Components.Pages.Category
         };
 
 
-        protected override async Task OnInitializedAsync()
+        protected override async Task OnParametersSetAsync()
         {
+            ResetForm();
             if (!string.IsNullOrEmpty(Id))
             {
                 category = await categoryAPIConsumer.GetCategory(Id);

@@ -34,6 +34,7 @@ public class ProductPage : ComponentBase
         catch (Exception ex)
         {
             Console.WriteLine($"Error fetching product: {ex.Message}");
+            _product = null;
         }
         finally
         {

@@ -39,9 +39,19 @@ public partial class Shop
             productFilter.CategoryId = categoryGuid;
             changed = true;
         }
+        else if (productFilter.CategoryId != null)
+        {
+            productFilter.CategoryId = null;
+            changed = true;
+        }
         if (IsBundle.HasValue)
         {
             productFilter.IsBundle = IsBundle.Value;
+            changed = true;
+        }
+        else if (productFilter.IsBundle != null)
+        {
+            productFilter.IsBundle = null;
             changed = true;
         }
 
@@ -53,7 +63,7 @@ public partial class Shop
 
     protected override async Task OnInitializedAsync()
     {
-        if (string.IsNullOrEmpty(CategoryId))
+        if (!Guid.TryParse(CategoryId, out _))
         {
             await OnSearchProduct();
         }

@@ -62,13 +62,13 @@ namespace CommerceModule.Components.Pages.Shop.Components{
                 __builder.AddAttribute(29, "class", "mt-4 flex items-center gap-2");
                 __builder.OpenElement(30, "span");
                 __builder.AddAttribute(31, "class", "text-2xl font-black text-gray-900 dark:text-white");
-                __builder.AddContent(32, Product.Price?.ToString("C"));
+                __builder.AddContent(32, (Product.Price * (1 - Product.Discount.GetValueOrDefault() / 100))?.ToString("C"));
                 __builder.CloseElement();
                 if (Product.Discount > 0)
                 {
                     __builder.OpenElement(33, "span");
                     __builder.AddAttribute(34, "class", "text-xs font-bold text-error line-through opacity-50");
-                    __builder.AddContent(35, (Product.Price * (1 + Product.Discount / 100))?.ToString("C"));
+                    __builder.AddContent(35, Product.Price?.ToString("C"));
                     __builder.CloseElement();
                 }
                 __builder.CloseElement();
