@@ -71,7 +71,7 @@ public class ViewCategories : ComponentBase
         __builder.OpenElement(38, "button");
         __builder.AddAttribute(39, "type", "button");
         __builder.AddAttribute(40, "class", "absolute right-0 top-0 h-full px-3 flex items-center justify-center");
-        __builder.AddAttribute(41, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, async () => { pagination.CurrentPage = 1; await LoadCategories(); }));
+        __builder.AddAttribute(41, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => HandlePageChange(1)));
         __builder.AddMarkupContent(42, "<svg xmlns=\"http://www.w3.org/2000/svg\" class=\"h-5 w-5 opacity-50\" fill=\"none\" viewBox=\"0 0 24 24\" stroke=\"currentColor\"><path stroke-linecap=\"round\" stroke-linejoin=\"round\" stroke-width=\"2\" d=\"M21 21l-6-6m2-5a7 7 0 11-14 0 7 7 0 0114 0z\"></path></svg>");
         __builder.CloseElement();
         __builder.CloseElement();

@@ -68,7 +68,7 @@ public class ViewProducts : ComponentBase
         builder.OpenElement(20, "button");
         builder.AddAttribute(21, "type", "button");
         builder.AddAttribute(22, "class", "absolute right-0 top-0 h-full px-3 flex items-center justify-center");
-        builder.AddAttribute(23, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, async () => { pagination.CurrentPage = 1; await LoadProducts(); }));
+        builder.AddAttribute(23, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => HandlePageChange(1)));
         builder.AddMarkupContent(24, SearchSvg);
         builder.CloseElement();
         builder.CloseElement();
