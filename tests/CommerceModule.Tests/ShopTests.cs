@@ -17,7 +17,7 @@ public class ShopTests : PageTest
     {
         var home = Render<Home>();
 
-        home.WaitForAssertion(() => Assert.Equal(3, home.FindComponents<ProductComp4>().Count));
+        home.WaitForAssertion(() => Assert.Equal(3, home.FindComponents<ProductComp>().Count));
         Assert.Equal("Welcome to Our Shop", home.FindComponent<Carousal>().Find("h1").TextContent);
         Assert.Equal(["Camping Starter", "Work From Home Kit"], Texts(home, "h2.capitalize").Order());
         Assert.Equal(4, home.FindComponents<CategoryComp>().Count);
@@ -27,7 +27,7 @@ public class ShopTests : PageTest
     public void Shop_lists_the_products_and_searches_by_name()
     {
         var shop = Render<Shop>();
-        shop.WaitForAssertion(() => Assert.Equal(12, shop.FindComponents<ProductComp4>().Count));
+        shop.WaitForAssertion(() => Assert.Equal(12, shop.FindComponents<ProductComp>().Count));
         Assert.Equal("", shop.Find("select").GetAttribute("value"));
 
         Act(shop, () => shop.Find("input[placeholder='Search products...']").Change("LAPTOP"));
@@ -46,7 +46,7 @@ public class ShopTests : PageTest
     public void Shop_filters_narrow_the_products(string field, string value, string expected)
     {
         var shop = Render<Shop>();
-        shop.WaitForAssertion(() => Assert.Equal(12, shop.FindComponents<ProductComp4>().Count));
+        shop.WaitForAssertion(() => Assert.Equal(12, shop.FindComponents<ProductComp>().Count));
 
         Act(shop, () => shop.Find(field).Change(value));
         Act(shop, () => shop.Find("form").Submit());
@@ -63,7 +63,7 @@ public class ShopTests : PageTest
             ["Pixel Phone", "Galaxy Mini", "Air Laptop", "Pro Laptop", "Wireless Headphones"], Texts(byCategory, "h3")));
         byCategory.WaitForAssertion(() => Assert.Equal("Electronics", byCategory.FindComponent<CategoryTreeSelect>().Find("button span").TextContent));
         Nav.NavigateTo("/shop");
-        byCategory.WaitForAssertion(() => Assert.Equal(12, byCategory.FindComponents<ProductComp4>().Count));
+        byCategory.WaitForAssertion(() => Assert.Equal(12, byCategory.FindComponents<ProductComp>().Count));
 
         await DisposeComponentsAsync();
         Nav.NavigateTo("/shop?IsBundle=true");

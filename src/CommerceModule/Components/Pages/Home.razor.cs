@@ -112,7 +112,7 @@ namespace CommerceModule.Components.Pages
             builder.AddAttribute(48, "class", "grid grid-cols-1 md:grid-cols-2 lg:grid-cols-3 justify-between gap-8 flex-wrap p-7 md:p-14 lg:p-20");
             foreach (var product in RandomProducts.Take(3))
             {
-                builder.OpenComponent<ProductComp4>(49);
+                builder.OpenComponent<ProductComp>(49);
                 builder.AddComponentParameter(50, "Product", product);
                 builder.CloseComponent();
             }

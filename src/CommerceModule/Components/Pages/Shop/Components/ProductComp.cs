@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using CommerceModule.Extensions;
 namespace CommerceModule.Components.Pages.Shop.Components{
 
-    public class ProductComp4 : ComponentBase
+    public class ProductComp : ComponentBase
     {
         [global::Microsoft.AspNetCore.Components.ParameterAttribute] public ProductVM Product { get; set; }
 
