@@ -3,7 +3,7 @@ using Common.Services;
 using Blazored.FluentValidation;
 using ECommerce.Services;
 using Generic.Media.Components;
-using global::CommerceModule.Components.Shared;
+using CommerceModule.Components.Shared;
 using LayoutLib.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

@@ -9,6 +9,7 @@ using LayoutLib.Components;
 using LayoutLib.Services;
 
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
@@ -21,7 +22,7 @@ namespace CommerceModule.Components.Pages.Category;
 [Route("/admin/categories")]
 public class ViewCategories : ComponentBase
 {
-    protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
         __builder.OpenElement(0, "div");
         __builder.AddAttribute(1, "class", "flex flex-col h-full w-full gap-5 p-6");
@@ -34,13 +35,13 @@ public class ViewCategories : ComponentBase
         __builder.AddAttribute(8, "class", "join border border-base-300");
         __builder.OpenElement(9, "button");
         __builder.AddAttribute(10, "class", "join-item btn btn-sm " + (_viewType == ViewType.Table ? "btn-primary" : "btn-ghost"));
-        __builder.AddAttribute(11, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => SetView(ViewType.Table)));
+        __builder.AddAttribute(11, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SetView(ViewType.Table)));
         __builder.AddMarkupContent(12, "<svg xmlns=\"http://www.w3.org/2000/svg\" class=\"h-4 w-4 mr-1\" fill=\"none\" viewBox=\"0 0 24 24\" stroke=\"currentColor\"><path stroke-linecap=\"round\" stroke-linejoin=\"round\" stroke-width=\"2\" d=\"M3 10h18M3 14h18m-9-4v8m-7 0h14a2 2 0 002-2V8a2 2 0 00-2-2H5a2 2 0 00-2 2v8a2 2 0 002 2z\"></path></svg>\n                    Table\n                ");
         __builder.CloseElement();
         __builder.AddMarkupContent(13, "\n                ");
         __builder.OpenElement(14, "button");
         __builder.AddAttribute(15, "class", "join-item btn btn-sm " + (_viewType == ViewType.Tree ? "btn-primary" : "btn-ghost"));
-        __builder.AddAttribute(16, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => SetView(ViewType.Tree)));
+        __builder.AddAttribute(16, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SetView(ViewType.Tree)));
         __builder.AddMarkupContent(17, "<svg xmlns=\"http://www.w3.org/2000/svg\" class=\"h-4 w-4 mr-1\" fill=\"none\" viewBox=\"0 0 24 24\" stroke=\"currentColor\"><path stroke-linecap=\"round\" stroke-linejoin=\"round\" stroke-width=\"2\" d=\"M9 5H7a2 2 0 00-2 2v12a2 2 0 002 2h10a2 2 0 002-2V7a2 2 0 00-2-2h-2M9 5a2 2 0 002 2h2a2 2 0 002-2M9 5a2 2 0 012-2h2a2 2 0 012 2m-3 7h3m-3 4h3m-6-4h.01M9 16h.01\"></path></svg>\n                    Tree\n                ");
         __builder.CloseElement();
         __builder.CloseElement();
@@ -62,16 +63,16 @@ public class ViewCategories : ComponentBase
         __builder.AddAttribute(31, "type", "text");
         __builder.AddAttribute(32, "placeholder", "Search by name...");
         __builder.AddAttribute(33, "class", "input input-bordered w-full pr-10");
-        __builder.AddAttribute(34, "onkeyup", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.KeyboardEventArgs>(this, HandleKeyUp));
-        __builder.AddAttribute(35, "value", Microsoft.AspNetCore.Components.BindConverter.FormatValue(categoryFilter.Name));
-        __builder.AddAttribute(36, "oninput", Microsoft.AspNetCore.Components.EventCallback.Factory.CreateBinder(this, __value => categoryFilter.Name = __value, categoryFilter.Name));
+        __builder.AddAttribute(34, "onkeyup", EventCallback.Factory.Create<KeyboardEventArgs>(this, HandleKeyUp));
+        __builder.AddAttribute(35, "value", BindConverter.FormatValue(categoryFilter.Name));
+        __builder.AddAttribute(36, "oninput", EventCallback.Factory.CreateBinder(this, value => categoryFilter.Name = value, categoryFilter.Name));
         __builder.SetUpdatesAttributeName("value");
         __builder.CloseElement();
         __builder.AddMarkupContent(37, "\n                    ");
         __builder.OpenElement(38, "button");
         __builder.AddAttribute(39, "type", "button");
         __builder.AddAttribute(40, "class", "absolute right-0 top-0 h-full px-3 flex items-center justify-center");
-        __builder.AddAttribute(41, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => HandlePageChange(1)));
+        __builder.AddAttribute(41, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => HandlePageChange(1)));
         __builder.AddMarkupContent(42, "<svg xmlns=\"http://www.w3.org/2000/svg\" class=\"h-5 w-5 opacity-50\" fill=\"none\" viewBox=\"0 0 24 24\" stroke=\"currentColor\"><path stroke-linecap=\"round\" stroke-linejoin=\"round\" stroke-width=\"2\" d=\"M21 21l-6-6m2-5a7 7 0 11-14 0 7 7 0 0114 0z\"></path></svg>");
         __builder.CloseElement();
         __builder.CloseElement();
@@ -83,7 +84,7 @@ public class ViewCategories : ComponentBase
         __builder.OpenElement(47, "select");
         __builder.AddAttribute(48, "class", "select select-bordered w-full");
         __builder.AddAttribute(49, "value", categoryFilter.IsBundle?.ToString().ToLower() ?? "");
-        __builder.AddAttribute(50, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(this, OnIsBundleChanged));
+        __builder.AddAttribute(50, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, OnIsBundleChanged));
         __builder.OpenElement(51, "option");
         __builder.AddAttribute(52, "value");
         __builder.AddContent(53, "All");
@@ -103,7 +104,7 @@ public class ViewCategories : ComponentBase
         __builder.AddMarkupContent(62, "\n\n            ");
         __builder.OpenElement(63, "button");
         __builder.AddAttribute(64, "class", "btn btn-ghost");
-        __builder.AddAttribute(65, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, ClearFilters));
+        __builder.AddAttribute(65, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ClearFilters));
         __builder.AddContent(66, "Clear");
         __builder.CloseElement();
         __builder.CloseElement();
@@ -182,7 +183,7 @@ public class ViewCategories : ComponentBase
                     __builder.AddMarkupContent(106, "\n                                    ");
                     __builder.OpenElement(107, "button");
                     __builder.AddAttribute(108, "class", "btn btn-ghost btn-xs btn-error");
-                    __builder.AddAttribute(109, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => Remove(category)));
+                    __builder.AddAttribute(109, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Remove(category)));
                     __builder.AddMarkupContent(110, "\n                                        Delete\n                                    ");
                     __builder.CloseElement();
                     __builder.CloseElement();
@@ -195,8 +196,8 @@ public class ViewCategories : ComponentBase
             __builder.OpenElement(111, "div");
             __builder.AddAttribute(112, "class", "mt-4");
             __builder.OpenComponent<Common.Common.PaginationComp>(113);
-            __builder.AddComponentParameter(114, "PaginationModel", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Generic.Contracts.Generics.Pagination>(pagination));
-            __builder.AddComponentParameter(115, "OnSearch", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<int>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>(this, HandlePageChange)));
+            __builder.AddComponentParameter(114, "PaginationModel", pagination);
+            __builder.AddComponentParameter(115, "OnSearch", EventCallback.Factory.Create<int>(this, HandlePageChange));
             __builder.CloseComponent();
             __builder.CloseElement();
         }
@@ -209,8 +210,8 @@ public class ViewCategories : ComponentBase
             foreach (var domainNode in _categoryTree)
             {
                 __builder.OpenComponent<CategoryTreeItem>(120);
-                __builder.AddComponentParameter(121, "Category", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Commerce.Contracts.DTOs.CategoryVM>(domainNode));
-                __builder.AddComponentParameter(122, "OnEdit", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<global::Commerce.Contracts.DTOs.CategoryVM>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::Commerce.Contracts.DTOs.CategoryVM>(this, NavigateToEdit)));
+                __builder.AddComponentParameter(121, "Category", domainNode);
+                __builder.AddComponentParameter(122, "OnEdit", EventCallback.Factory.Create<CategoryVM>(this, NavigateToEdit));
                 __builder.CloseComponent();
             }
             __builder.CloseElement();
@@ -314,7 +315,7 @@ public class ViewCategories : ComponentBase
         }
     }
 
-    private async Task OnIsBundleChanged(Microsoft.AspNetCore.Components.ChangeEventArgs e)
+    private async Task OnIsBundleChanged(ChangeEventArgs e)
     {
         var val = e.Value?.ToString();
         if (string.IsNullOrEmpty(val))

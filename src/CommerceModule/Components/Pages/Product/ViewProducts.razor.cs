@@ -190,8 +190,8 @@ public class ViewProducts : ComponentBase
         try
         {
             var result = await productAPIConsumer.FetchProduct(productFilter, pagination);
-            products = result.Item1 ?? [];
-            pagination.ItemsCount = result.Item2;
+            products = result.Items ?? [];
+            pagination.ItemsCount = result.Count;
         }
         catch (Exception ex)
         {

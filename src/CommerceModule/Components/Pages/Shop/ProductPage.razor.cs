@@ -3,6 +3,7 @@ using Commerce.Contracts.DTOs;
 using CommerceModule.Extensions;
 using CommerceModule.Services;
 using ECommerce.Services;
+using Generic.ImageViewer;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -84,11 +85,11 @@ public class ProductPage : ComponentBase
             // Gallery
             builder.OpenElement(22, "div");
             builder.AddAttribute(23, "class", "w-full");
-            builder.OpenComponent<global::Generic.ImageViewer.ImageViewer>(24);
+            builder.OpenComponent<ImageViewer>(24);
             builder.AddComponentParameter(25, "Width", 5);
             builder.AddComponentParameter(26, "Height", 4);
             builder.AddComponentParameter(27, "ThumbSize", 100);
-            builder.AddComponentParameter(28, "MediaUrls", (IEnumerable<string>)(_product.Photos ?? Array.Empty<string>()));
+            builder.AddComponentParameter(28, "MediaUrls", _product.Photos ?? Array.Empty<string>());
             builder.AddComponentParameter(29, "Class", "sticky top-24");
             builder.CloseComponent();
             builder.CloseElement();
@@ -108,7 +109,7 @@ public class ProductPage : ComponentBase
             }
             builder.OpenElement(37, "h1");
             builder.AddAttribute(38, "class", "text-4xl md:text-5xl font-black text-gray-900 leading-tight mb-4");
-            builder.AddContent(39, L10nExtensions.GetName(_product.Translations, null));
+            builder.AddContent(39, _product.Translations.GetName());
             builder.CloseElement();
             builder.AddMarkupContent(40, "\n\n                    ");
 
@@ -163,14 +164,14 @@ public class ProductPage : ComponentBase
                 builder.OpenElement(72, "div");
                 builder.AddAttribute(73, "class", "prose prose-lg text-gray-600 max-w-none animate-in fade-in duration-300");
                 builder.OpenElement(74, "p");
-                builder.AddContent(75, L10nExtensions.GetDescription(_product.Translations, null));
+                builder.AddContent(75, _product.Translations.GetDescription());
                 builder.CloseElement();
                 builder.CloseElement();
             }
             else if (_activeTab == "technical")
             {
-                if (L10nExtensions.GetTechnicalDetails(_product.Translations, null) != null
-                    && L10nExtensions.GetTechnicalDetails(_product.Translations, null).Any())
+                if (_product.Translations.GetTechnicalDetails() != null
+                    && _product.Translations.GetTechnicalDetails().Any())
                 {
                     builder.OpenElement(76, "div");
                     builder.AddAttribute(77, "class", "bg-gray-50 rounded-2xl p-6 md:p-8 animate-in fade-in duration-300");
@@ -182,7 +183,7 @@ public class ProductPage : ComponentBase
                     builder.AddMarkupContent(82, "\n                                ");
                     builder.OpenElement(83, "dl");
                     builder.AddAttribute(84, "class", "grid grid-cols-1 md:grid-cols-2 gap-x-8 gap-y-4");
-                    foreach (TechnicalDetailVM detail in L10nExtensions.GetTechnicalDetails(_product.Translations, null))
+                    foreach (TechnicalDetailVM detail in _product.Translations.GetTechnicalDetails())
                     {
                         builder.OpenElement(85, "div");
                         builder.AddAttribute(86, "class", "flex flex-col border-b border-gray-200 pb-2");
@@ -279,7 +280,7 @@ public class ProductPage : ComponentBase
                         builder.OpenElement(139, "img");
                         builder.AddAttribute(140, "src", child.Photos[0]);
                         builder.AddAttribute(141, "class", "w-full h-full object-cover group-hover:scale-110 transition-transform duration-700");
-                        builder.AddAttribute(142, "alt", L10nExtensions.GetName(child.Translations, null));
+                        builder.AddAttribute(142, "alt", child.Translations.GetName());
                         builder.CloseElement();
                     }
                     else
@@ -295,12 +296,12 @@ public class ProductPage : ComponentBase
                     builder.AddAttribute(148, "class", "flex-1");
                     builder.OpenElement(149, "h4");
                     builder.AddAttribute(150, "class", "font-bold text-lg text-gray-900 group-hover:text-primary transition-colors truncate");
-                    builder.AddContent(151, L10nExtensions.GetName(child.Translations, null));
+                    builder.AddContent(151, child.Translations.GetName());
                     builder.CloseElement();
                     builder.AddMarkupContent(152, "\n                                        ");
                     builder.OpenElement(153, "p");
                     builder.AddAttribute(154, "class", "text-sm text-gray-500 line-clamp-2 leading-relaxed mt-2");
-                    builder.AddContent(155, L10nExtensions.GetDescription(child.Translations, null));
+                    builder.AddContent(155, child.Translations.GetDescription());
                     builder.CloseElement();
                     builder.CloseElement();
                     builder.AddMarkupContent(156, "\n\n                                    ");

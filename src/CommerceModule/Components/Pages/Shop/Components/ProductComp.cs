@@ -8,11 +8,11 @@ namespace CommerceModule.Components.Pages.Shop.Components{
 
     public class ProductComp : ComponentBase
     {
-        [global::Microsoft.AspNetCore.Components.ParameterAttribute] public ProductVM Product { get; set; }
+        [Parameter] public ProductVM Product { get; set; }
 
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] private IStringLocalizer<SharedRes> Loc { get; set; } = null!;
+        [Inject] private IStringLocalizer<SharedRes> Loc { get; set; } = null!;
 
-        protected override void BuildRenderTree(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
             if(Product is null)
                 return;

@@ -9,11 +9,11 @@ namespace CommerceModule.Components.Pages.Shop.Components{
 
     public class ProductComp5 : ComponentBase
     {
-        [global::Microsoft.AspNetCore.Components.ParameterAttribute] public ProductVM Product { get; set; } = new ProductVM();
+        [Parameter] public ProductVM Product { get; set; } = new ProductVM();
 
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] private IStringLocalizer<SharedRes> Loc { get; set; } = null!;
+        [Inject] private IStringLocalizer<SharedRes> Loc { get; set; } = null!;
 
-        protected override void BuildRenderTree(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
             __builder.OpenElement(0, "div");
             __builder.AddAttribute(1, "class", "group relative flex flex-col h-full bg-base-100 border border-base-300 shadow-lg rounded-2xl overflow-hidden hover:shadow-2xl transition-all duration-500 transform hover:-translate-y-1");
